@@ -1,0 +1,10 @@
+namespace ThermoFisher.Xcalibur.Sequence.EditorControl
+{
+    public partial class SequenceEditorView
+    {
+        public SequenceEditorView()
+        {
+            InitializeComponent();
+        }
+    }
+}
