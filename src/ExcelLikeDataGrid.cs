@@ -21,11 +21,11 @@ namespace ThermoFisher.Xcalibur.Sequence.EditorControl
                 new FrameworkPropertyMetadata(false, OnExcelFeaturesEnabledChanged));
 
         /// <summary>
-        /// Holds the most recently constructed grid. The class-wide mouse handler is static and
-        /// only ever sees this one instance, so with several grids alive only the last one ends its
-        /// edit on outside clicks.
+        /// Weakly holds the most recently constructed grid, so a closed grid can still be collected.
+        /// The class-wide mouse handler is static and only ever sees this one instance, so with
+        /// several grids alive only the last one ends its edit on outside clicks.
         /// </summary>
-        private static ExcelLikeDataGrid _self;
+        private static readonly WeakReference<ExcelLikeDataGrid> _self = new WeakReference<ExcelLikeDataGrid>(null);
 
         private UIElement _activeCellEditor;
         private Cell _lastActiveCell;
@@ -37,28 +37,31 @@ namespace ThermoFisher.Xcalibur.Sequence.EditorControl
         /// </summary>
         private bool _startEditModeByKeyPressed;
 
-        public ExcelLikeDataGrid()
+        static ExcelLikeDataGrid()
         {
-            _self = this;
-            CellContainerGenerationMode = CellContainerGenerationMode.PreserveAll;
-
-            // Registered for every UIElement in the application, so a mouse down anywhere reaches
-            // MouseDownHandler. It is registered again on each construction.
+            // Registered once for every UIElement in the application, so a mouse down anywhere
+            // reaches MouseDownHandler.
             EventManager.RegisterClassHandler(
                 typeof(UIElement),
                 MouseDownEvent,
                 new RoutedEventHandler(MouseDownHandler));
         }
 
+        public ExcelLikeDataGrid()
+        {
+            _self.SetTarget(this);
+            CellContainerGenerationMode = CellContainerGenerationMode.PreserveAll;
+        }
+
         private static void MouseDownHandler(object sender, RoutedEventArgs e)
         {
             // A press outside this grid ends any cell edit in progress, the way leaving a
             // spreadsheet cell commits it.
-            if (!_self.IsMouseOver)
+            if (_self.TryGetTarget(out var self) && !self.IsMouseOver)
             {
-                if (_self.ActiveCell != null && _self.ActiveCell.IsInEditMode)
+                if (self.ActiveCell != null && self.ActiveCell.IsInEditMode)
                 {
-                    _self.ActiveCell.EndEditMode();
+                    self.ActiveCell.EndEditMode();
                 }
             }
         }
