@@ -121,7 +121,7 @@ namespace ThermoFisher.Xcalibur.Sequence.EditorControl
                 SelectedFields.Add(g.Key.Name);
             }
 
-            var gGroup = groupedCells.Select(g =>
+            var fieldGroups = groupedCells.Select(g =>
                             new
                             {
                                 field = g.Key,
@@ -129,13 +129,13 @@ namespace ThermoFisher.Xcalibur.Sequence.EditorControl
                                 cells = g.GetEnumerator()
                             }).ToList();
 
-            if (gGroup.Count > 0)
+            if (fieldGroups.Count > 0)
             {
-                int min = gGroup.Min(g => g.cnt);
+                int min = fieldGroups.Min(g => g.cnt);
                 // The rows come from the column with the fewest selected cells, ordered top-down.
                 // For example, cells in rows 2-4 of column A and row 2 of column B give only row
                 // 2's item. When counts tie, the first column wins.
-                SelectedItems = gGroup.First(g => g.cnt == min).cells.ToEnumerable().OrderBy(c => c.Record.Index).Select(c => c.Record.DataItem).ToList();
+                SelectedItems = fieldGroups.First(g => g.cnt == min).cells.ToEnumerable().OrderBy(c => c.Record.Index).Select(c => c.Record.DataItem).ToList();
             }
             else
             {
@@ -209,13 +209,13 @@ namespace ThermoFisher.Xcalibur.Sequence.EditorControl
                 .ToList();
 
             var recordIndex = -1;
-            var front = 0;
+            var groupNumber = 0;
             foreach (var g in groupedCells)
             {
-                front++;
+                groupNumber++;
                 var cellsByRecord = g.AsEnumerable().OrderBy(c=>c.Record.Index);
 
-                if (front == 1)
+                if (groupNumber == 1)
                 {
                     recordIndex = cellsByRecord.First().Record.Index;
                 }
@@ -224,17 +224,17 @@ namespace ThermoFisher.Xcalibur.Sequence.EditorControl
                     ClearAllSelected(dataGrid);
                     return;
                 }
-                var cellIndex = -1;
+                var previousRecordIndex = -1;
                 var cnt = 0;
                 foreach (var c in cellsByRecord)
                 {
                     cnt++;
-                    if (cnt > 1 && cellIndex + 1 != c.Record.Index)
+                    if (cnt > 1 && previousRecordIndex + 1 != c.Record.Index)
                     {
                         ClearAllSelected(dataGrid);
                         break;
                     }
-                    cellIndex = c.Record.Index;
+                    previousRecordIndex = c.Record.Index;
                 }
 
                 // Record selection is dropped after each column, so it never mixes with a cell
