@@ -509,7 +509,7 @@ namespace ThermoFisher.Xcalibur.Sequence.EditorControl
         {
             Cell cell = null;
 
-            var record = (cellValuePresenter as FrameworkElement)?.DataContext as DataRecord;
+            var record = cellValuePresenter?.DataContext as DataRecord;
                 
             if (record != null)
             {
